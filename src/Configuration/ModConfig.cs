@@ -5,17 +5,28 @@ namespace MiniMapHeeler.Configuration
     /// <summary>
     /// Every setting except debug logging reapplies the layout as soon as it changes.
     /// </summary>
-    internal static class ModConfig
+    internal sealed class ModConfig
     {
-        internal static ConfigEntry<bool> EnableMod = null!;
-        internal static ConfigEntry<float> MinimapWidth = null!;
-        internal static ConfigEntry<float> MinimapHeight = null!;
-        internal static ConfigEntry<bool> ShiftBelowStatusEffects = null!;
-        internal static ConfigEntry<float> PositionOffsetX = null!;
-        internal static ConfigEntry<float> PositionOffsetY = null!;
-        internal static ConfigEntry<bool> EnableDebugLogs = null!;
+        internal static ModConfig Instance { get; private set; } = null!;
+
+        internal ConfigEntry<bool> EnableMod = null!;
+        internal ConfigEntry<float> MinimapWidth = null!;
+        internal ConfigEntry<float> MinimapHeight = null!;
+        internal ConfigEntry<MinimapPlacementMode> MinimapPlacement = null!;
+        internal ConfigEntry<float> MinimapOffsetX = null!;
+        internal ConfigEntry<float> MinimapOffsetY = null!;
+        internal ConfigEntry<ShipHudPlacementMode> ShipHudPlacement = null!;
+        internal ConfigEntry<float> ShipHudScale = null!;
+        internal ConfigEntry<float> ShipHudOffsetX = null!;
+        internal ConfigEntry<float> ShipHudOffsetY = null!;
+        internal ConfigEntry<bool> EnableDebugLogs = null!;
 
         internal static void Initialize(ConfigFile config)
+        {
+            Instance = new ModConfig(config);
+        }
+
+        private ModConfig(ConfigFile config)
         {
             EnableMod = Bind(config, "1 - General", "EnableMod", true,
                 "Master switch to enable or disable the functionality of this mod.");
@@ -29,17 +40,32 @@ namespace MiniMapHeeler.Configuration
                 "Height of the top-corner HUD minimap in canvas UI units (native default is 200; scales with UI scale).",
                 new AcceptableValueRange<float>(100f, 1080f));
 
-            // While true, the Y offset is measured from the point below the status icons instead
-            // of the map's base position.
-            ShiftBelowStatusEffects = Bind(config, "3 - HUD Placement", "ShiftBelowStatusEffects", false,
-                "When true, shifts status effect icons to the right screen edge without raising them, and places the minimap below them.");
+            // In ShiftBelowStatusEffects, the Y offset is measured from the point below the status
+            // icons instead of the map's base position.
+            MinimapPlacement = Bind(config, "3 - HUD Placement", "MinimapPlacement", MinimapPlacementMode.Default,
+                "Default keeps the game's place. ShiftBelowStatusEffects shifts status effect icons to the right screen edge without raising them, and places the minimap below them. DetachedFreeMovement places the minimap by the offsets alone, from the screen corner.");
 
-            PositionOffsetX = Bind(config, "3 - HUD Placement", "PositionOffsetX", 0f,
+            MinimapOffsetX = Bind(config, "3 - HUD Placement", "MinimapOffsetX", 0f,
                 "Horizontal offset in canvas UI units from default position.",
                 new AcceptableValueRange<float>(-1920f, 1920f));
 
-            PositionOffsetY = Bind(config, "3 - HUD Placement", "PositionOffsetY", 0f,
+            MinimapOffsetY = Bind(config, "3 - HUD Placement", "MinimapOffsetY", 0f,
                 "Vertical offset in canvas UI units from default position.",
+                new AcceptableValueRange<float>(-1080f, 1080f));
+
+            ShipHudPlacement = Bind(config, "4 - Ship HUD", "ShipHudPlacement", ShipHudPlacementMode.Default,
+                "Where the ship speed icon and wind indicator go: Default keeps them where the game puts them under the minimap; BelowMinimap, LeftOfMinimap and AboveMinimap attach them to that side; the FullyDetached modes place them by the offsets alone, from the screen corner.");
+
+            ShipHudScale = Bind(config, "4 - Ship HUD", "ShipHudScale", 1f,
+                "Scale of the ship HUD (1 is the game's size).",
+                new AcceptableValueRange<float>(0.5f, 3f));
+
+            ShipHudOffsetX = Bind(config, "4 - Ship HUD", "ShipHudOffsetX", 0f,
+                "Horizontal offset of the ship HUD in canvas UI units.",
+                new AcceptableValueRange<float>(-1920f, 1920f));
+
+            ShipHudOffsetY = Bind(config, "4 - Ship HUD", "ShipHudOffsetY", 0f,
+                "Vertical offset of the ship HUD in canvas UI units.",
                 new AcceptableValueRange<float>(-1080f, 1080f));
 
             // Read on every debug log call, so toggling it takes effect at once without a
@@ -51,13 +77,28 @@ namespace MiniMapHeeler.Configuration
                     IsAdvanced = true
                 });
 
-            // Subscriptions for immediate layout recalculations
-            EnableMod.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
+            // Subscriptions for immediate layout recalculations; switching the mod off gives the
+            // game its own layout back.
+            EnableMod.SettingChanged += (_, _) =>
+            {
+                if (EnableMod.Value)
+                {
+                    Layout.MinimapManager.ApplyLayout();
+                }
+                else
+                {
+                    Layout.MinimapManager.RestoreDefaults();
+                }
+            };
             MinimapWidth.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
             MinimapHeight.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
-            ShiftBelowStatusEffects.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
-            PositionOffsetX.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
-            PositionOffsetY.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
+            MinimapPlacement.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
+            MinimapOffsetX.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
+            MinimapOffsetY.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
+            ShipHudPlacement.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
+            ShipHudScale.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
+            ShipHudOffsetX.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
+            ShipHudOffsetY.SettingChanged += (_, _) => Layout.MinimapManager.ApplyLayout();
         }
 
         /// <summary>
@@ -75,5 +116,22 @@ namespace MiniMapHeeler.Configuration
             return configFile.Bind(section, key, defaultValue,
                 new ConfigDescription(description, acceptableValues, customAttributes));
         }
+    }
+
+    internal enum MinimapPlacementMode
+    {
+        Default,
+        ShiftBelowStatusEffects,
+        DetachedFreeMovement,
+    }
+
+    internal enum ShipHudPlacementMode
+    {
+        Default,
+        BelowMinimap,
+        LeftOfMinimap,
+        AboveMinimap,
+        FullyDetachedVertical,
+        FullyDetachedHorizontal,
     }
 }
