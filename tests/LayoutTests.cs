@@ -47,6 +47,32 @@ public class LayoutTests
     }
 
     [Fact]
+    public void StatusList_GoesLeftOfTheMap_OrToItsNativeXWhenShiftedBelow()
+    {
+        using var host = new GameHost();
+        host.StartGame();
+        GameHost.Near(new Vector2(-271, -45), host.Hud.m_statusEffectListRoot.anchoredPosition);
+        ModConfig.Instance.MinimapWidth.Value = 300;
+        GameHost.Near(new Vector2(-371, -45), host.Hud.m_statusEffectListRoot.anchoredPosition);
+
+        ModConfig.Instance.MinimapPlacement.Value = MinimapPlacementMode.ShiftBelowStatusEffects;
+        GameHost.Near(new Vector2(-40, -45), host.Hud.m_statusEffectListRoot.anchoredPosition);
+    }
+
+    [Fact]
+    public void StatusList_GoesLeftOfTheShipHud_OnlyWhileItShowsLeftOfTheMap()
+    {
+        using var host = new GameHost();
+        ModConfig.Instance.ShipHudPlacement.Value = ShipHudPlacementMode.LeftOfMinimap;
+        host.StartGame();
+        GameHost.Near(new Vector2(-271, -45), host.Hud.m_statusEffectListRoot.anchoredPosition);
+
+        // The group is 96 wide and hangs from the map's top-left corner at -240.
+        host.ShowShipHud(true);
+        GameHost.Near(new Vector2(-240 - 96 - 31, -45), host.Hud.m_statusEffectListRoot.anchoredPosition);
+    }
+
+    [Fact]
     public void ShipHud_PlacedScaledAndOffsetPerPlacement()
     {
         using var host = new GameHost();

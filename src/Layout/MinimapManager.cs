@@ -212,8 +212,8 @@ internal static class MinimapManager
                 : rootRectTransform.anchoredPosition.x - rootRectTransform.sizeDelta.x;
         var statusRootX =
             minimapPlacement == MinimapPlacementMode.ShiftBelowStatusEffects
-                ? statusRootBaseX - NativeStatusGap
-                : BaseRootPosition.x;
+                ? BaseRootPosition.x
+                : statusRootBaseX - NativeStatusGap;
         Hud.instance.m_statusEffectListRoot.anchoredPosition = new Vector2(statusRootX, s_baseStatusPosition.y);
         Plugin.LogDebug(
             $"HUD positions applied: minimap={rootRectTransform.anchoredPosition}, statusX={statusRootX:F0}, "
