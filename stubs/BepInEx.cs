@@ -16,12 +16,10 @@ public sealed class BepInPlugin : Attribute
     {
         this.GUID = GUID;
         this.Name = Name;
-        this.Version = Version;
     }
 
     public string GUID { get; }
     public string Name { get; }
-    public string Version { get; }
 }
 
 public abstract class BaseUnityPlugin : MonoBehaviour
