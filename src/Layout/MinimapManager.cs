@@ -145,10 +145,10 @@ internal static class MinimapManager
         {
             return;
         }
-        var customized = new Vector2(
+        var customSize = new Vector2(
             ModConfig.Instance.MinimapWidth.Value,
             ModConfig.Instance.MinimapHeight.Value);
-        rootRectTransform.sizeDelta = customized;
+        rootRectTransform.sizeDelta = customSize;
         PlaceHudElements(rootRectTransform);
         var innerMapSize = GetInnerMapSize();
         // Places the marker 16 inside the inner map's lower-left corner, measured from the centre.
@@ -158,7 +158,7 @@ internal static class MinimapManager
             -innerMapSize.y / 2 + 16);
         UpdateViewportUv(Minimap.instance, innerMapSize);
         Minimap.instance.m_pinUpdateRequired = true;
-        Plugin.LogDebug($"Layout applied: size=({customized.x:F0}x{customized.y:F0})");
+        Plugin.LogDebug($"Layout applied: size=({customSize.x:F0}x{customSize.y:F0})");
     }
 
     public static void ApplyPositions()
